@@ -1,0 +1,17 @@
+using Geburtstagserinnerung.ViewModel;
+
+namespace Geburtstagserinnerung.View;
+
+/// <summary>
+/// Lets view models show dialogs without knowing about windows.
+/// </summary>
+public interface IDialogService
+{
+    void ShowInformationDialog(string message, string caption);
+    void ShowErrorDialog(string message, string caption);
+    bool ShowConfirmationDialog(string message, string caption);
+    /// <summary>
+    /// Returns true when the user confirmed the edit.
+    /// </summary>
+    bool ShowAnniversaryEditDialog(AnniversaryEditViewModel editVm);
+}
