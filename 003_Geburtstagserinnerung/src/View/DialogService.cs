@@ -30,11 +30,11 @@ namespace Geburtstagserinnerung.View
         {
             var result = WpfMessageDialog.Show(
                 owner: _owner,
-                title: "Frage",
+                caption: "Frage",
                 heading: heading,
                 message: message,
-                dialogType: MessageDialogType.Question,
-                dialogButtons: MessageDialogButtons.YesNo);
+                type: MessageDialogType.Confirmation,
+                buttons: MessageDialogButtons.YesNo);
 
             // Any result other than Yes, including closing the dialog without choosing, counts as
             // a refusal.
@@ -48,11 +48,11 @@ namespace Geburtstagserinnerung.View
         {
             WpfMessageDialog.Show(
                 owner: _owner,
-                title: "Fehler",
+                caption: "Fehler",
                 heading: caption,
                 message: message,
-                dialogType: MessageDialogType.Error,
-                dialogButtons: MessageDialogButtons.OK);
+                type: MessageDialogType.Error,
+                buttons: MessageDialogButtons.OK);
         }
 
         /// <summary>
@@ -62,11 +62,11 @@ namespace Geburtstagserinnerung.View
         {
             WpfMessageDialog.Show(
                 owner: _owner,
-                title: "Information",
+                caption: "Information",
                 heading: caption,
                 message: message,
-                dialogType: MessageDialogType.Information,
-                dialogButtons: MessageDialogButtons.OK);
+                type: MessageDialogType.Information,
+                buttons: MessageDialogButtons.OK);
         }
 
         /// <summary>
