@@ -1,0 +1,7 @@
+using System.Windows;
+
+namespace PsCustomControls.Example;
+
+public partial class App : Application
+{
+}
