@@ -481,7 +481,7 @@ public class PsDatePicker : PsControl
         
         if (_fullDateRegex.IsMatch(input))
         {
-            return DateTime.ParseExact(input, "dd.MM.yyyy", null);
+            return DateTime.ParseExact(input, "d.M.yyyy", null);
         }
 
 
