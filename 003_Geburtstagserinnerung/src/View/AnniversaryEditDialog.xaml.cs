@@ -20,6 +20,12 @@ public partial class AnniversaryEditDialog : System.Windows.Window
         TextBoxName.SelectAll();
     }
 
-    private void SaveButton_Click(object? sender, RoutedEventArgs e) => DialogResult = true;
+    private void SaveButton_Click(object? sender, RoutedEventArgs e)
+    {
+        // Enter keeps the focus in the box; taking it here lets that box (e.g. "Jahr") commit its text.
+        (sender as Button)?.Focus();
+        DialogResult = true;
+    }
+
     private void CancelButton_Click(object? sender, RoutedEventArgs e) => DialogResult = false;
 }
