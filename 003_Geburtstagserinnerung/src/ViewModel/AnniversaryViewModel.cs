@@ -1,7 +1,9 @@
 using Geburtstagserinnerung.Model;
 using Geburtstagserinnerung.Repository;
+using Geburtstagserinnerung.Services;
 using System;
 using System.ComponentModel;
+using System.Windows.Media;
 
 namespace Geburtstagserinnerung.ViewModel;
 
@@ -66,6 +68,7 @@ public class AnniversaryViewModel : ViewModelBase
             OnPropertyChanged(nameof(AgeAtNextAnniversary));
             OnPropertyChanged(nameof(AgeAtNextAnniversaryDisplay));
             OnPropertyChanged(nameof(DaysUntilNextAnniversary));
+            OnPropertyChanged(nameof(WarningColor));
             OnPropertyChanged(nameof(SortDate));
             OnPropertyChanged(nameof(YearUnknown));
             OnPropertyChanged(nameof(Day));
@@ -127,6 +130,15 @@ public class AnniversaryViewModel : ViewModelBase
         get => _type;
         set => SetProperty(ref _type, value);
     }
+
+    /// <summary>
+    /// Row colour in the list: entries the reminder window shows (fewer days left than
+    /// DaysBeforeReminder) are marked, all others stay transparent.
+    /// </summary>
+    public Brush WarningColor =>
+        DaysUntilNextAnniversary < SettingsService.Instance.GetSettings().DaysBeforeReminder
+            ? Brushes.LightSalmon
+            : Brushes.Transparent;
 
     public int Year
     {
