@@ -134,7 +134,8 @@ public class WpfMessageDialogViewModel : ViewModelBase
     /// Gibt an, ob Abbrechen Button sichtbar ist
     /// </summary>
     public bool IsCancelButtonVisible => MessageDialogButtons == MessageDialogButtons.OKCancel ||
-                                         MessageDialogButtons == MessageDialogButtons.YesNoCancel;
+                                         MessageDialogButtons == MessageDialogButtons.YesNoCancel ||
+                                         MessageDialogButtons == MessageDialogButtons.IgnoreCancel;
 
     /// <summary>
     /// Gibt an, ob Schließen Button sichtbar ist
