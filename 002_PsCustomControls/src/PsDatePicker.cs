@@ -422,30 +422,30 @@ public class PsDatePicker : PsControl
 
         input = input.Trim();
 
-        // Keywords and relative forms win over numeric date parsing.
-        if (TryParseRelativeDate(input, out var parsedDate))
+        // Any exception from the relative forms or ParseDate, such as "99999999999t", day 0 or
+        // 31.02., only flashes the error. The previous SelectedDate stays.
+        try
         {
-            if (_datePicker != null && parsedDate.HasValue)
+            // Keywords and relative forms win over numeric date parsing.
+            if (TryParseRelativeDate(input, out var parsedDate))
             {
-                _datePicker.SelectedDate = parsedDate.Value.Date;
+                if (_datePicker != null && parsedDate.HasValue)
+                {
+                    _datePicker.SelectedDate = parsedDate.Value.Date;
+                }
             }
-        }
-        else
-        {
-            // Any exception from ParseDate, such as day 0 or 31.02., only flashes the error. The
-            // previous SelectedDate stays.
-            try
+            else
             {
                 if (_datePicker != null)
                 {
                     _datePicker.SelectedDate = ParseDate(input);
                 }
             }
-            catch
-            {
-                SetErrorFeedback();
-                return;
-            }
+        }
+        catch
+        {
+            SetErrorFeedback();
+            return;
         }
     }
     private DateTime? ParseDate(string input)
@@ -472,9 +472,9 @@ public class PsDatePicker : PsControl
 
             var date = new DateTime(now.Year, month, day);
 
-            // Falls Datum vergangen → nächster Monat
+            // Falls Datum vergangen → nächster Monat, der den Tag hat (am 31.01. ergibt „30“ den 30.03.)
             if (date < DateTime.Today)
-                return date.AddMonths(1);
+                return date.AddMonths(date.AddMonths(1).Day == day ? 1 : 2);
 
             return date;
         }
@@ -598,6 +598,8 @@ public class PsDatePickerAutomationPeer : FrameworkElementAutomationPeer, IValue
     {
         if (!IsEnabled())
             throw new ElementNotEnabledException();
+        if (IsReadOnly)
+            throw new InvalidOperationException();
         
         // Runs on the owner's dispatcher because automation clients may call from other threads.
         // The ArgumentException thrown inside reaches the caller, and keyword or short forms are

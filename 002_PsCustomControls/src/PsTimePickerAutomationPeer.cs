@@ -36,10 +36,12 @@ namespace PsCustomControls
 
         public void SetValue(string value)
         {
-            // Checked before dispatching, so a disabled control fails with the exception UI
-            // Automation expects.
+            // Checked before dispatching, so a disabled or read-only control fails with the
+            // exception UI Automation expects.
             if (!IsEnabled())
                 throw new ElementNotEnabledException();
+            if (IsReadOnly)
+                throw new InvalidOperationException();
 
             // Runs on the control's UI thread. A parse failure throws inside Invoke and reaches
             // the automation caller. Any TimeSpan.TryParse form such as "7:30" or "07:30:15" is
