@@ -1,6 +1,6 @@
-using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Media;
 
 namespace Geburtstagserinnerung.Behaviors;
@@ -19,17 +19,22 @@ public static class AutoTooltipBehavior
     public static bool GetEnabled(DependencyObject obj) => (bool)obj.GetValue(EnabledProperty);
     public static void SetEnabled(DependencyObject obj, bool value) => obj.SetValue(EnabledProperty, value);
 
+    private static readonly DependencyProperty TrackedTextProperty =
+        DependencyProperty.RegisterAttached(
+            "TrackedText", typeof(string), typeof(AutoTooltipBehavior),
+            new PropertyMetadata(null, (d, _) => UpdateTooltip((TextBlock)d)));
+
     private static void OnEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         // Other element types and false are ignored. Handlers are only ever added, never removed.
         if (d is not TextBlock tb || !(bool)e.NewValue) return;
         tb.SizeChanged += (_, _) => UpdateTooltip(tb);
         tb.Loaded += (_, _) => UpdateTooltip(tb);
-        // TextBlock has no TextChanged event, so the property descriptor is used to react to
-        // changes of Text.
-        DependencyPropertyDescriptor
-            .FromProperty(TextBlock.TextProperty, typeof(TextBlock))
-            ?.AddValueChanged(tb, (_, _) => UpdateTooltip(tb));
+        // TextBlock has no TextChanged event, so Text is bound to a private attached property
+        // whose callback reacts to changes. Unlike a static property descriptor, the binding does
+        // not keep the block alive, and binding again replaces it instead of adding a handler.
+        BindingOperations.SetBinding(tb, TrackedTextProperty,
+            new Binding(nameof(TextBlock.Text)) { RelativeSource = RelativeSource.Self });
     }
 
     private static void UpdateTooltip(TextBlock tb)

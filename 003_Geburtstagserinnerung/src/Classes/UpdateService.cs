@@ -210,11 +210,13 @@ public class UpdateService
     }
 
     /// <summary>
-    /// Updates to exactly this version string are then skipped by CheckAsync.
+    /// Updates to exactly this version string are then skipped by CheckAsync. A running download
+    /// of it is cancelled.
     /// </summary>
     public void IgnoreCurrentVersion()
     {
         if (AvailableUpdate == null) return;
+        _downloadCts?.Cancel();
         _settings.IgnoredUpdateVersion = AvailableUpdate.Version;
         AvailableUpdate = null;
         SetState(UpdateState.Idle);

@@ -342,9 +342,10 @@ public class MainViewViewModel : ViewModelBase
                     _ => AnniversaryType.Birthday
                 };
 
-                // An unknown year is stored as year 1 with the month and day kept; the duplicate
-                // check below uses only month and day.
-                DateTime date = legacy.YearUnknown ? new(DateTime.MinValue.Year, legacy.Date.Month, legacy.Date.Day) : legacy.Date;
+                // An unknown year is stored as year 1 with the month and day kept, but year 1 is no
+                // leap year, so 29 February becomes the 28th. The duplicate check below uses only
+                // month and day.
+                DateTime date = legacy.YearUnknown ? new(DateTime.MinValue.Year, legacy.Date.Month, Math.Min(legacy.Date.Day, DateTime.DaysInMonth(DateTime.MinValue.Year, legacy.Date.Month))) : legacy.Date;
 
                 // Duplicates are found by name, ignoring case, plus month and day. Entries added
                 // earlier in this loop are already in Anniversaries, so duplicates inside the file
