@@ -39,9 +39,7 @@ public static class WpfMessageDialog
             Owner = owner
         };
 
-        var result = dialog.ShowMessageDialog();
-
-        return result;
+        return dialog.ShowMessageDialog();
     }
 
     public static MessageDialogResult Show(
