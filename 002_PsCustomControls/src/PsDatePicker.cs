@@ -57,7 +57,7 @@ public class PsDatePicker : PsControl
     /// <summary>
     /// Day only, e.g. "7" or "7.".
     /// </summary>
-    private static readonly Regex _DayOnlyRegex = new(@"^\d{1,2}\.?$");
+    private static readonly Regex _dayOnlyRegex = new(@"^\d{1,2}\.?$");
     /// <summary>
     /// Day and month followed by a four-digit year.
     /// </summary>
@@ -453,7 +453,7 @@ public class PsDatePicker : PsControl
         // "-" and "/" become dots, so "5/3/2024" takes the same path as "5.3.2024".
         input = input.Trim().Replace("-", ".").Replace("/", ".");
         
-        if (_DayOnlyRegex.IsMatch(input))
+        if (_dayOnlyRegex.IsMatch(input))
         {
             // Tag → aktueller oder nächster Monat
             var day = int.Parse(input.TrimEnd('.'));

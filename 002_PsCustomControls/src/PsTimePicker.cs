@@ -103,7 +103,7 @@ namespace PsCustomControls
             Hours = Enumerable.Range(0, 24).ToList();
             Seconds = Enumerable.Range(0, 60).ToList();
             // Built here directly because the change callback never runs for the default value.
-            _minutes = BuildMinutesList(5);
+            _minutes = BuildMinutesList(MinuteIncrement);
 
             // Each of these setters calls UpdateTime, but while Time is still zero and every
             // selection is 0 the comparison there returns early, so construction raises no
@@ -253,24 +253,24 @@ namespace PsCustomControls
 
         private static void OnTimeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is PsTimePicker m)
+            if (d is PsTimePicker tp)
             {
                 if (e.NewValue is TimeSpan newTime)
                 {
-                    m.IsLocalSource = true;
-                    m.SelectedHour = newTime.Hours;
+                    tp.IsLocalSource = true;
+                    tp.SelectedHour = newTime.Hours;
                     // Minuten auf das Raster der aktuellen Schrittweite runden
-                    int increment = Math.Max(1, m.MinuteIncrement);
+                    int increment = Math.Max(1, tp.MinuteIncrement);
                     // This rounds down, unlike the nearest-value snap in OnMinuteIncrementChanged:
                     // with increment 5, minute 47 becomes 45.
-                    m.SelectedMinutes = (newTime.Minutes / increment) * increment;
-                    m.SelectedSeconds = newTime.Seconds;
+                    tp.SelectedMinutes = (newTime.Minutes / increment) * increment;
+                    tp.SelectedSeconds = newTime.Seconds;
                     // Cleared before the event is raised, so handlers that change a selection
                     // write Time normally.
-                    m.IsLocalSource = false;
+                    tp.IsLocalSource = false;
 
                     // raise TimeChanged event
-                    m.RaiseEvent(
+                    tp.RaiseEvent(
                         new RoutedPropertyChangedEventArgs<TimeSpan>(
                             (TimeSpan)e.OldValue,
                             newTime,
@@ -278,12 +278,12 @@ namespace PsCustomControls
 
                     // FromElement returns a peer only once automation has created one; otherwise
                     // nothing is raised. Only hh:mm is reported, matching the peer's Value.
-                    if (UIElementAutomationPeer.FromElement(m) is PsTimePickerAutomationPeer peer)
+                    if (UIElementAutomationPeer.FromElement(tp) is PsTimePickerAutomationPeer peer)
                     {
                         peer.RaisePropertyChangedEvent(
                             ValuePatternIdentifiers.ValueProperty,
-                            (((TimeSpan)e.OldValue).ToString(@"hh\:mm")),
-                            (newTime.ToString(@"hh\:mm")));
+                            ((TimeSpan)e.OldValue).ToString(@"hh\:mm"),
+                            newTime.ToString(@"hh\:mm"));
                     }
                 }
             }

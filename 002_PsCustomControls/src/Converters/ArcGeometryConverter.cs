@@ -24,7 +24,6 @@ namespace PsCustomControls.Converters
             // short, because an arc whose end equals its start draws nothing.
             double radius = diameter / 2.0;
             double cx = radius, cy = radius;
-            double center = radius;
 
             // Startpunkt oben (12 Uhr)
             var start = new Point(cx, 0);
@@ -33,8 +32,8 @@ namespace PsCustomControls.Converters
             double rad = sweepAngle * Math.PI / 180.0;
             // Diameter 100 at 90° gives the end point (100, 50), i.e. 3 o'clock.
             var end = new Point(
-                cx + center * Math.Sin(rad),
-                cy - center * Math.Cos(rad));
+                cx + radius * Math.Sin(rad),
+                cy - radius * Math.Cos(rad));
 
             var figure = new PathFigure
             {
@@ -44,7 +43,7 @@ namespace PsCustomControls.Converters
 
             figure.Segments.Add(new ArcSegment(
                 point: end,
-                size: new Size(center, center),
+                size: new Size(radius, radius),
                 rotationAngle: 0,
                 isLargeArc: sweepAngle > 180.0,
                 sweepDirection: SweepDirection.Clockwise,

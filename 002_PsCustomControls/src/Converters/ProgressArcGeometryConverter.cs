@@ -35,7 +35,6 @@ namespace PsCustomControls.Converters
 
             double radius = diameter / 2.0;
             double cx = radius, cy = radius;
-            double center = radius;
 
             // Startpunkt: oben (12 Uhr)
             var start = new Point(cx, 0);
@@ -44,12 +43,12 @@ namespace PsCustomControls.Converters
             double rad = sweepAngle * Math.PI / 180.0;
             // Full progress is capped at 359.99° because an arc ending on its own start point
             // draws nothing.
-            var end = new Point(cx + center * Math.Sin(rad), cy - center * Math.Cos(rad));
+            var end = new Point(cx + radius * Math.Sin(rad), cy - radius * Math.Cos(rad));
 
             var figure = new PathFigure { StartPoint = start, IsClosed = false };
             figure.Segments.Add(new ArcSegment(
                 point: end,
-                size: new Size(center, center),
+                size: new Size(radius, radius),
                 rotationAngle: 0,
                 isLargeArc: sweepAngle > 180.0,
                 sweepDirection: SweepDirection.Clockwise,
