@@ -44,12 +44,12 @@ namespace Geburtstagserinnerung.View
         /// <summary>
         /// Zeigt einen Fehler-Dialog mit OK-Schaltfläche.
         /// </summary>
-        public void ShowErrorDialog(string message, string caption)
+        public void ShowErrorDialog(string message, string heading)
         {
             WpfMessageDialog.Show(
                 owner: _owner,
                 caption: "Fehler",
-                heading: caption,
+                heading: heading,
                 message: message,
                 type: MessageDialogType.Error,
                 buttons: MessageDialogButtons.OK);
@@ -58,12 +58,12 @@ namespace Geburtstagserinnerung.View
         /// <summary>
         /// Zeigt einen Informations-Dialog mit OK-Schaltfläche.
         /// </summary>
-        public void ShowInformationDialog(string message, string caption)
+        public void ShowInformationDialog(string message, string heading)
         {
             WpfMessageDialog.Show(
                 owner: _owner,
                 caption: "Information",
-                heading: caption,
+                heading: heading,
                 message: message,
                 type: MessageDialogType.Information,
                 buttons: MessageDialogButtons.OK);

@@ -54,8 +54,7 @@ namespace Geburtstagserinnerung.View
 
         private void ListViewItem_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            DependencyObject originalSource = e.OriginalSource as DependencyObject;
-            DependencyObject item = originalSource;
+            DependencyObject item = e.OriginalSource as DependencyObject;
             // The loop walks up the visual tree from the clicked element. Double-clicks on a
             // header or on empty space find no ListViewItem, so they do not start an edit.
             while (item != null && !(item is ListViewItem))

@@ -7,9 +7,9 @@ namespace Geburtstagserinnerung.View;
 /// </summary>
 public interface IDialogService
 {
-    void ShowInformationDialog(string message, string caption);
-    void ShowErrorDialog(string message, string caption);
-    bool ShowConfirmationDialog(string message, string caption);
+    void ShowInformationDialog(string message, string heading);
+    void ShowErrorDialog(string message, string heading);
+    bool ShowConfirmationDialog(string message, string heading);
     /// <summary>
     /// Returns true when the user confirmed the edit.
     /// </summary>
