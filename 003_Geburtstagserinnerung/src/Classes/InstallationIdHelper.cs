@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Geburtstagserinnerung.Repository;
 
 namespace Geburtstagserinnerung.Classes;
 
@@ -10,9 +11,7 @@ namespace Geburtstagserinnerung.Classes;
 /// </summary>
 public static class InstallationIdHelper
 {
-    private static readonly string FilePath = Path.Combine(
-        Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
-        "RALRONOR!", "Geburtstagserinnerung", "installation.id");
+    private static readonly string FilePath = Path.Combine(Storage.StoragePath, "installation.id");
 
     private static string? _cached;
 
